@@ -1,0 +1,9 @@
+using Kernel.Data;
+
+namespace DELibrary
+{
+	/// <summary>
+	/// Делегат, используемый для определения возможности экспорта объекта
+	/// </summary>
+	public delegate bool CanExportObjectDelegate(DMObject aObject);
+}
