@@ -4,10 +4,6 @@ using System.Windows.Forms;
 using Kernel.Action;
 using Kernel.Data;
 using Kernel.Data.Exchange;
-using Kernel.Data.Schema;
-using Kernel.Desktop;
-using Kernel.Script;
-using Kernel.Script.Functions;
 
 namespace DELibrary {
     [ActionAttribute("Export object", "{0515e7a9-7d7e-413b-93b9-dabd4ac97f87}")]
