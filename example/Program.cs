@@ -36,10 +36,13 @@ namespace Host
 			Form lForm = new Form { Text = "DELibrary host" };
 			ListBox lObjects = new ListBox { Dock = DockStyle.Fill };
 			FlowLayoutPanel lButtons = new FlowLayoutPanel { Dock = DockStyle.Bottom, AutoSize = true };
-			foreach (Type lType in typeof(ExportObjectAction).Assembly.GetTypes().Where(t => t.GetCustomAttribute<ActionAttribute>() != null))
+			foreach (Type lType in typeof(ExportObjectAction).Assembly.GetTypes())
 			{
+				ActionAttribute lAttribute = lType.GetCustomAttribute<ActionAttribute>();
+				if (lAttribute == null)
+					continue;
 				CustomAction lAction = (CustomAction)Activator.CreateInstance(lType);
-				Button lButton = new Button { Text = lType.GetCustomAttribute<ActionAttribute>().Name, AutoSize = true };
+				Button lButton = new Button { Text = lAttribute.Name, AutoSize = true };
 				lButton.Click += delegate { lAction.Execute(lData, lObjects.SelectedItem); };
 				lObjects.SelectedIndexChanged += delegate { lButton.Enabled = lAction.CanApply(lObjects.SelectedItem); };
 				lButtons.Controls.Add(lButton);

@@ -24,14 +24,15 @@ public class JobTests : IDisposable
 		{
 			Form lForm = Application.OpenForms.Cast<Form>().Last();
 			Control[] lControls = lForm.Controls.Cast<Control>().ToArray();
-			if (lForm.GetType().Name == "MessageBoxForm" || lForm.GetType().Name == "DialogForm" && saveAs == null)
+			string lType = lForm.GetType().Name;
+			if (lType == "MessageBoxForm" || lType == "DialogForm" && saveAs == null)
 				lForm.Close();
-			else if (lForm.GetType().Name == "DialogForm")
+			else if (lType == "DialogForm")
 			{
 				lControls.OfType<ComboBox>().Last(c => c.GetType() == typeof(ComboBox)).Text = saveAs;
 				lControls.OfType<Button>().First(b => b.Text == "Save").PerformClick();
 			}
-			else if (lForm.GetType().Name == "frmMatch")
+			else if (lType == "frmMatch")
 			{
 				((ListBox)((SplitContainer)lControls[0]).Panel1.Controls[0]).SelectedIndex = match;
 				lForm.DialogResult = matchResult;

@@ -325,7 +325,8 @@ namespace Kernel.Data.Exchange
 						lObject[lProperty.Code] = lText == "" ? null : lProperty is RelationShip ? lImport.Find(lText) : (object)lText;
 					}
 					bool lContinue = true;
-					List<DMObject> lVariants = lList.Objects.FindAll(o => o.ToString() == lObject.ToString());
+					string lName = lObject.ToString();
+					List<DMObject> lVariants = lList.Objects.FindAll(o => o.ToString() == lName);
 					DMObject lMatch = lVariants.Count > 0 ? aHandler.MatchObject(lObject, lVariants, lImport, ref lContinue) : null;
 					if (!lContinue)
 						return new Results(State.Cancelled, "Import cancelled");
