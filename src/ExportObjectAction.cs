@@ -24,7 +24,7 @@ namespace DELibrary {
             aScenario.Add(aObject.List.Descriptor.Code, aExportChilds, new Int64[] { aObject.ID });
         }
 
-        protected override bool InternalExecute(DataManager aDataManger, object aData) {
+        protected override bool InternalExecute(DataManager aDataManager, object aData) {
 
             Scenario lScenario = new Scenario();
             this.AddToScenario(lScenario, aData as DMObject, true);
@@ -41,7 +41,7 @@ namespace DELibrary {
                     // The file is opened through the Access provider assembly from the Plugins
                     // folder, with the saved file as data source.
                     string lTarget = string.Format("Assembly={0}\\Plugins\\Access.dll;Provider=Access.Provider;Data Source={1}", Path.GetDirectoryName(Application.ExecutablePath), lDialog.FileName);
-                    return Export.Execute(aDataManger, lTarget, lScenario);
+                    return Export.Execute(aDataManager, lTarget, lScenario);
                 }
                 // Cancelling the dialog exports nothing and reports failure.
                 return false;
